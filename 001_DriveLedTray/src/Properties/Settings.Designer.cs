@@ -1,0 +1,16 @@
+using System.Configuration;
+using System.Runtime.CompilerServices;
+using System.CodeDom.Compiler;
+
+
+namespace DriveLedTray.Properties
+{
+    [CompilerGenerated]
+    [GeneratedCode("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "16.10.0.0")]
+    internal sealed class Settings : ApplicationSettingsBase
+    {
+        private static Settings defaultInstance = (Settings)SettingsBase.Synchronized((SettingsBase)new Settings());
+
+        public static Settings Default => defaultInstance;
+    }
+}

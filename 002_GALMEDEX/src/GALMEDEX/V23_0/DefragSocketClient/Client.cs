@@ -1,0 +1,549 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+
+using GALMEDEX.V23_0.CommunicationMessages;
+using beldatec.Sockets;
+using beldatec.Sockets.Protocol;
+
+namespace GALMEDEX.V23_0.DefragSocketClient
+{
+    /// <summary>
+    /// Client for the defrag agent on localhost:50300. It sends header-only requests, routes each
+    /// response to its Drive and forwards events to the callbacks passed to the constructor.
+    /// Response handlers take _lock, so callbacks run while it is held.
+    /// </summary>
+    public sealed class Client
+    {
+        // communication data
+        private const int DEFRAG_AGENT_PORT = 50300;
+        private const string DEFRAG_AGENT_HOST_NAME = "localhost";
+        private RegisterSocket _socketDefrag; // Socket to DefragAgent
+
+        // public data
+        public DriveList _driveList;
+        public MSG_VERSION _msgVersion=null;
+        public readonly Object _lock= new Object();
+        // internal runtime members
+        private bool _IsInitSequenceCompleted = false;
+        /// <summary>
+        /// Records which initial responses have arrived on the current connection. Connect replaces
+        /// it and Disconnect sets it to null.
+        /// </summary>
+        private InitSequence _initSequence = new InitSequence();
+        private class InitSequence
+        {
+            public Boolean GotAgentVersion;
+            public Boolean GotDriveList;
+            public Boolean GotAllClusterViews;
+            public int FullClusterViewCount;
+            public Boolean GotAllInitialRunningInfo;
+            public int InitialRunningInfoCount;
+
+            public InitSequence()
+            {
+                ;
+            }
+
+            /// <summary>
+            /// Returns true only when all four flags are set. The counters are not checked here.
+            /// </summary>
+            public bool IsInitSequenceCompleted()
+            {
+                if( GotAgentVersion == false) return false;
+                if( GotDriveList == false) return false;
+                if( GotAllClusterViews == false) return false;
+                if( GotAllInitialRunningInfo == false) return false;
+                return true;
+            }
+        }
+
+        // delegate declaration
+        public delegate void DelegateInitializationCompleted(object sender);
+        public delegate void DelegateConnectionLoss(object sender);
+        public delegate void DelegateNewDefragOptions(object sender);
+        public delegate void DelegateNewJobList(object sender);
+        public delegate void DelegateNewDriveList(object sender);
+        public delegate void DelegateBitmapComplete(object sender, Drive drv,Boolean IsFirstCall);
+        public delegate void DelegateBitmapUpdate(object sender, Drive drv);
+
+        public delegate void DelegatePauseOn(object sender, Drive drv);
+        public delegate void DelegatePauseOff(object sender, Drive drv);
+        public delegate void DelegateStop(object sender, Drive drv);
+
+        public delegate void DelegateStartAction(object sender, Drive drv);
+        public delegate void DelegateSubActionFinalized(object sender, Drive drv);
+        public delegate void DelegateRunningInfo(object sender, Drive drv, Boolean IsFirstCall);
+
+        private DelegateInitializationCompleted _onNotifyInitializationCompleted = null;
+        private DelegateConnectionLoss _onNotifyConnectionLoss = null;
+        private DelegateNewDefragOptions _onNotifyNewDefragOptions = null;
+        private DelegateNewJobList _onNotifyNewJobList = null;
+        private DelegateNewDriveList _onNotifyNewDriveList = null;
+        private DelegateBitmapComplete _onNotifyBitmapComplete = null;
+        private DelegateBitmapUpdate _onNotifyBitmapUpdate = null;
+
+        private DelegatePauseOn _onNotifyPauseOn = null;
+        private DelegatePauseOff _onNotifyPauseOff = null;
+        private DelegateStop _onNotifyStop = null;
+
+        private DelegateStartAction _onNotifyStartAction = null;
+        private DelegateSubActionFinalized _onNotifySubActionFinalized = null;
+        private DelegateRunningInfo _onNotifyRunningInfo = null;
+        private object _onNotifySender = null;
+        
+        /// <summary>
+        /// Any callback may be null; its OnNotify wrapper then does nothing. onNotifySender is
+        /// passed as the first argument to every callback.
+        /// </summary>
+        public Client(
+            object onNotifySender,
+            DelegateInitializationCompleted onNotifyInitializationCompleted,
+            DelegateConnectionLoss onNotifyConnectionLoss,
+            DelegateNewDefragOptions onNotifyNewDefragOptions,
+            DelegateNewJobList onNotifyNewJobList,
+            DelegateNewDriveList onNotifyNewDriveList,
+            DelegateBitmapComplete onNotifyBitmapComplete,
+            DelegateBitmapUpdate onNotifyBitmapUpdate,
+            DelegatePauseOn onNotifyPauseOn,
+            DelegatePauseOff onNotifyPauseOff,
+            DelegateStop onNotifyStop,
+            DelegateStartAction onNotifyStartAction,
+            DelegateSubActionFinalized onNotifySubActionFinalized,
+            DelegateRunningInfo onNotifyRunningInfo
+            )
+        {
+            _onNotifySender = onNotifySender;
+            _onNotifyInitializationCompleted = onNotifyInitializationCompleted;
+            _onNotifyConnectionLoss = onNotifyConnectionLoss;
+            _onNotifyNewDefragOptions = onNotifyNewDefragOptions;
+            _onNotifyNewJobList = onNotifyNewJobList;
+            _onNotifyNewDriveList = onNotifyNewDriveList;
+            _onNotifyBitmapComplete = onNotifyBitmapComplete;
+            _onNotifyBitmapUpdate = onNotifyBitmapUpdate;
+            _onNotifyPauseOn = onNotifyPauseOn;
+            _onNotifyPauseOff = onNotifyPauseOff;
+            _onNotifyStop = onNotifyStop;
+            _onNotifyStartAction = onNotifyStartAction;
+            _onNotifySubActionFinalized = onNotifySubActionFinalized;
+            _onNotifyRunningInfo = onNotifyRunningInfo;
+        }
+        ~Client()
+        {
+            _onNotifyInitializationCompleted = null;
+            _onNotifyConnectionLoss = null;
+            _onNotifyNewDefragOptions = null;
+            _onNotifyNewJobList = null;
+            _onNotifyNewDriveList = null;
+            _onNotifyBitmapComplete = null;
+            _onNotifyBitmapUpdate = null;
+            _onNotifyPauseOn = null;
+            _onNotifyPauseOff = null;
+            _onNotifyStop = null;
+            _onNotifyStartAction = null;
+            _onNotifySubActionFinalized = null;
+            _onNotifyRunningInfo = null;
+            _onNotifySender = null;
+        }
+
+        /// <summary>
+        /// If RegisterSocket.Connect returns null, this returns before anything is sent and leaves
+        /// the previous init state as it was.
+        /// </summary>
+        public void Connect()
+        {
+            lock (_lock)
+            {
+                // Connect
+                _socketDefrag = RegisterSocket.Connect(
+                    DEFRAG_AGENT_HOST_NAME,
+                    DEFRAG_AGENT_PORT,
+                    OnReceiveMessage,
+                    OnReceiveTransactionRequest,
+                    OnConnectionLoss
+                    );
+                if (_socketDefrag == null) return;
+
+                // initialize subsystems
+                _initSequence = new InitSequence();
+                // The state is reset before any request goes out, so every response to this
+                // connection is recorded on fresh state.
+                _IsInitSequenceCompleted = false;
+
+                // Request server version
+                RequestAgentVersion();
+
+                // Request bitmap socket
+                AssignBitmapSocket();
+
+                // Request the default volume options
+                RequestDefaultVolumeOptions();
+
+                // Request the current defragmentation options
+                RequestDefragOptions();
+
+                // Initiate request for the job list
+                RequestJobList();
+            
+                // Initiate request for the drive list
+                RequestCurrentDriveList();
+            }
+        }
+
+        public void Disconnect()
+        {
+            lock (_lock)
+            {
+
+                if (_socketDefrag != null)
+                {
+                    // Send the disconnect message
+                    SendMessageToDefragAgent(2025, 0, 0);
+
+                    // Disconnect
+                    _socketDefrag.Disconnect();
+                    // With the socket null, later requests return false instead of sending.
+                    _socketDefrag = null;
+                }
+
+                _initSequence = null;
+                _IsInitSequenceCompleted = false;
+            }
+        }
+
+        public void RequestCurrentDriveList()
+        {
+            SendMessageToDefragAgent(2061, 0, 0);
+        }
+
+        public void RequestAgentVersion()
+        {
+            SendMessageToDefragAgent(2050, 0, 0);
+        }
+        public void AssignBitmapSocket()
+        {
+            SendMessageToDefragAgent(2052, 0, 0);
+        }
+        public void RequestDefaultVolumeOptions()
+        {
+            SendMessageToDefragAgent(2204,0,0);
+        }
+        public void RequestDefragOptions()
+        {
+            SendMessageToDefragAgent(2200,0,0);
+        }
+        public void RequestJobList()
+        {
+            SendMessageToDefragAgent(2220, 0, 0);
+        }
+
+        /// <summary>
+        /// Returns false without sending when there is no socket or it is not connected. True only
+        /// means the header was handed to the socket, not that the agent answered.
+        /// </summary>
+        public bool SendMessageToDefragAgent(uint dwMessageId, uint dwParam2, uint dwDriveSelector)
+        {
+            if (_socketDefrag == null) return false;
+            if (!_socketDefrag.Connected) return false;
+
+            var hdr = new MessageHeader()
+            {
+                dwMessageId = dwMessageId,
+                dwParam2 = dwParam2,
+                dwDriveSelector = dwDriveSelector
+            };
+
+            var stream = new MemoryStream();
+            hdr.Serialize(stream);
+            _socketDefrag.SendMessage(stream);
+
+            return true;
+        }
+
+        // Responses
+        private void OnReceiveSrspGetServerVersion(MSG_VERSION msgVersion)
+        {
+            lock (_lock)
+            {
+                _msgVersion = msgVersion;
+                _initSequence.GotAgentVersion = true;
+            }
+        }
+
+        /// <summary>
+        /// A new drive list replaces every Drive object. Each new Drive has no running info yet, so
+        /// the counters are reset and every drive counts once more as a first call.
+        /// </summary>
+        private void OnReceiveSrspDriveList( MSG_DRIVE_LIST msgDriveList)
+        {
+            lock (_lock)
+            {
+                _driveList = new DriveList(msgDriveList);
+
+                // Update the InitSequence
+                _initSequence.GotDriveList = true;
+                _initSequence.GotAllInitialRunningInfo = false;
+                _initSequence.InitialRunningInfoCount = 0;
+                _initSequence.GotAllClusterViews = false;
+                _initSequence.FullClusterViewCount = 0;
+
+                // Request the initial running info per drive
+                for (int i = 0; i < _driveList.Count; i++)
+                {
+                    var drv = _driveList.GetDriveByIndex(i);
+                    SendMessageToDefragAgent(
+                        2240,
+                        drv.dwDefragDriveSelector,
+                        drv.dwDefragDriveSelector+1);
+                }
+                OnNotifyNewDriveList();
+            }
+        }
+
+        /// <summary>
+        /// Messages that arrive before any drive list, or for an unknown selector, are dropped
+        /// without a notification.
+        /// </summary>
+        private void OnReceiveSrspRunningInfo( uint dwDriveSelector, MSG_RUNNING_INFO msgRunningInfo)
+        {
+            Boolean IsFirstCall = false;
+            lock (_lock)
+            {
+                if (_driveList == null) return;
+                var drv = _driveList.GetDriveByDefragSelector(dwDriveSelector);
+                if (drv == null) return;
+
+                // This must be read before Update, because Update sets msgRunningInfo and every
+                // later call would then look like a repeat.
+                IsFirstCall = (drv.msgRunningInfo == null);
+                drv.Update(msgRunningInfo);
+                if (IsFirstCall == true)
+                {
+                    _initSequence.InitialRunningInfoCount++;
+                    // Each Drive counts only once, so the count reaches _driveList.Count exactly
+                    // once per drive list.
+                    if (_initSequence.InitialRunningInfoCount == _driveList.Count)
+                    {
+                        _initSequence.GotAllInitialRunningInfo=true;
+                        _IsInitSequenceCompleted=_initSequence.IsInitSequenceCompleted();
+                    }
+                }
+                OnNotifyRunningInfo(drv, IsFirstCall);
+                // Once the flag is true, this fires on every later running-info message, not only
+                // the first time.
+                if (_IsInitSequenceCompleted == true) OnNotifyInitializationCompleted();
+            }
+        }
+        
+        private void OnReceiveSrspFinish(uint dwPartition)
+        {
+            lock (_lock)
+            {
+                if (_driveList == null) return;
+                var drv = _driveList.GetDriveByDefragSelector(dwPartition);
+                if (drv == null) return;
+
+                drv.NotifySubActionFinalized();
+                OnNotifySubActionFinalized(drv);
+            }
+        }
+
+        private void OnReceiveSrspStartAction(uint dwDriveSelector, uint dwMessageId, MSG_DRIVE msgDrive)
+        {
+            lock (_lock)
+            {
+                if (_driveList == null) return;
+                var drv = _driveList.GetDriveByDefragSelector(dwDriveSelector);
+                if (drv == null) return;
+
+                drv.NotifyStartAction(TypeConverter.ResponseMessageToDefragStatus(dwMessageId), msgDrive);
+                OnNotifyStartAction(drv);
+            }
+        }
+
+        private void OnReceiveSrspPauseOn(uint dwDriveSelector)
+        {
+            lock (_lock)
+            {
+                if (_driveList == null) return;
+                var drv = _driveList.GetDriveByDefragSelector(dwDriveSelector);
+                if (drv == null) return;
+
+                drv.NotifyPauseOn();
+                OnNotifyPauseOn(drv);
+            }
+        }
+
+        private void OnReceiveSrspPauseOff(uint dwDriveSelector)
+        {
+            lock (_lock)
+            {
+                if (_driveList == null) return;
+                var drv = _driveList.GetDriveByDefragSelector(dwDriveSelector);
+                if (drv == null) return;
+
+                drv.NotifyPauseOff();
+                OnNotifyPauseOff(drv);
+            }
+        }
+        private void OnReceiveSrspStop(uint dwDriveSelector)
+        {
+            lock (_lock)
+            {
+                if (_driveList == null) return;
+                var drv = _driveList.GetDriveByDefragSelector(dwDriveSelector);
+                if (drv == null) return;
+
+                drv.NotifyStop();
+                OnNotifyStop(drv);
+            }
+        }
+
+        // These are direct links from the network receive handlers
+        private void OnReceiveMessage(object sender, Stream data)
+        {
+            // The header and the body are read from the same stream, and each body deserializer
+            // continues after the header. Message ids with no case are ignored.
+            var peer = (RegisterSocket) sender;
+            data.Position = 0;
+            data.Seek(0, SeekOrigin.Begin);
+
+            var hdr = new MessageHeader();
+            hdr.Deserialize(data);
+
+            switch( hdr.dwMessageId)
+            {
+                case 2051:
+                     var smsgVersion = new MSG_VERSION();
+                     smsgVersion.Deserialize(data);
+                     OnReceiveSrspGetServerVersion(smsgVersion);
+                     break;
+
+                case 2062:
+                     var slstDrives = new MSG_DRIVE_LIST();
+                    slstDrives.Deserialize(data);
+                     OnReceiveSrspDriveList(slstDrives);
+                     break;
+
+                case 2065:
+                    var srisp = new MSG_RUNNING_INFO();
+                    srisp.Deserialize(data);
+                    // Wire selectors are 1-based. A wire value of 0 wraps to 4294967295 in the
+                    // default unchecked uint arithmetic and normally matches no drive.
+                    OnReceiveSrspRunningInfo(hdr.dwDriveSelector - 1, srisp);
+                    break;
+
+                case 2066:
+                    OnReceiveSrspFinish(hdr.dwDriveSelector - 1);
+                    break;
+
+                // These are the start-action response ids. Keep this list in step with
+                // TypeConverter.ResponseMessageToDefragStatus.
+                case 2101:
+                case 2104:
+                case 2106:
+                case 2108:
+                case 2121:
+                case 2123:
+                case 2125:
+                case 2141:
+                case 2143:
+                case 2145:
+                case 2147:
+                case 2149:
+                case 2161:
+                case 2163:
+                case 2165:
+                {
+                    var msgDrive=new MSG_DRIVE();
+                    msgDrive.Deserialize(data);
+                    OnReceiveSrspStartAction(hdr.dwDriveSelector - 1, hdr.dwMessageId, msgDrive);
+                }
+                break;
+
+                case 2068:
+                    OnReceiveSrspPauseOn(hdr.dwDriveSelector - 1);
+                    break;
+
+                case 2069:
+                    OnReceiveSrspPauseOff(hdr.dwDriveSelector - 1);
+                    break;
+
+                case 2071:
+                    OnReceiveSrspStop(hdr.dwDriveSelector - 1);
+                    break;
+
+            }
+        }
+
+        private void OnReceiveTransactionRequest(object sender, TransactionData txn, Stream data)
+        {
+            var peer = (RegisterSocket) sender;
+            data.Position = 0;
+        }
+
+        // These are notification that are spawned by the handlers above
+        private void OnNotifyInitializationCompleted()
+        {
+            if(_onNotifyInitializationCompleted==null) return;
+            _onNotifyInitializationCompleted(_onNotifySender);
+        }
+        private void OnNotifyConnectionLoss()
+        {
+            if (_onNotifyConnectionLoss == null)return;
+            _onNotifyConnectionLoss(_onNotifySender);
+        }
+
+        private void OnNotifyNewDriveList()
+        {
+            if (_onNotifyNewDriveList == null) return;
+            _onNotifyNewDriveList(_onNotifySender);
+        }
+
+        private void OnNotifyPauseOn(Drive drv)
+        {
+            if (_onNotifyPauseOn == null) return;
+            _onNotifyPauseOn(_onNotifySender,drv);
+        }
+
+        private void OnNotifyPauseOff(Drive drv)
+        {
+            if (_onNotifyPauseOff == null) return;          
+            _onNotifyPauseOff(_onNotifySender,drv);
+        }
+
+        private void OnNotifyStop(Drive drv)
+        {
+            if (_onNotifyStop == null) return;
+            _onNotifyStop(_onNotifySender,drv);
+        }
+        private void OnNotifyStartAction(Drive drv)
+        {
+            if (_onNotifyStartAction == null) return;
+            _onNotifyStartAction(_onNotifySender, drv);
+        }
+     
+        private void OnNotifySubActionFinalized(Drive drv)
+        {
+            if (_onNotifySubActionFinalized == null) return;
+            _onNotifySubActionFinalized(_onNotifySender,drv);
+        }
+
+        private void OnNotifyRunningInfo(Drive drv,Boolean IsFirstCall)
+        {
+            if (_onNotifyRunningInfo == null) return;
+            _onNotifyRunningInfo(_onNotifySender,drv,IsFirstCall);
+        }
+
+        /// <summary>
+        /// This runs without _lock and only notifies. _socketDefrag and the init state stay as they
+        /// are until Disconnect or Connect resets them.
+        /// </summary>
+        private void OnConnectionLoss(object sender)
+        {
+            var peer = (RegisterSocket) sender;
+            OnNotifyConnectionLoss();
+        }
+    }
+}
