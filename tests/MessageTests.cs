@@ -101,8 +101,10 @@ namespace Tests
             Assert.True(back.bCheckdiskError);
         }
 
-        [Fact]
-        public void MsgVersion_GettersReturnWhatDeserializePacked()
+        /// <summary>
+        /// Version 23.0.1234.5, compatible 22.1.65535.7, on OS 10.0.19045.
+        /// </summary>
+        internal static MSG_VERSION NewVersion()
         {
             var stream = new MemoryStream();
             var writer = new BinaryWriter(stream);
@@ -112,8 +114,13 @@ namespace Tests
             stream.Position = 0;
             var msg = new MSG_VERSION();
             msg.Deserialize(stream);
+            return msg;
+        }
 
-            var back = RoundTrip<MSG_VERSION>(msg);
+        [Fact]
+        public void MsgVersion_GettersReturnWhatDeserializePacked()
+        {
+            var back = RoundTrip<MSG_VERSION>(NewVersion());
             Assert.Equal(new uint[] { 23, 0, 1234, 5 }, new[] { back.GetAgentProductVersionMajor(), back.GetAgentProductVersionMinor(), back.GetAgentProductVersionBuild(), back.GetAgentProductVersionSubBuild() });
             Assert.Equal(new uint[] { 22, 1, 65535, 7 }, new[] { back.GetAgentCompatibleProductVersionMajor(), back.GetAgentCompatibleProductVersionMinor(), back.GetAgentCompatibleProductVersionBuild(), back.GetAgentCompatibleProductVersionSubBuild() });
             Assert.Equal(19045u, back.m_OsVersion.dwBuildNumber);
