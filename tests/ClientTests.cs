@@ -185,12 +185,36 @@ namespace Tests
             Send(MessageCommands.MSG_SRSP_DRIVE_LIST, 0, new MSG_DRIVE_LIST { PartitionList = { MessageTests.NewDrive('C', "") } });
             Assert.Equal("drives", Next());
             Receive();
-            foreach (uint id in new uint[] { 2066, 2068, 2069, 2071 })
+            foreach (uint id in new uint[] { 2066, 2068, 2069, 2071, 2241, 2243 })
                 Send(id, 5);
             Send(MessageCommands.MSG_SRSP_RUNNING_INFO, 0, Info(DEFRAG_STATE.DEFRAG_STATE_NONE));
             Send(MessageCommands.MSG_SRSP_START_ANALYSIS, 5, MessageTests.NewDrive('E', ""));
             Send(MessageCommands.MSG_SRSP_RUNNING_INFO, 3, Info(DEFRAG_STATE.DEFRAG_STATE_NONE));
             Assert.Equal("info C STOPPED True", Next());
+        }
+
+        [Theory]
+        [InlineData(MessageCommands.MSG_SRSP_RUNNING_INFO, MessageCommands.MSG_PRSP_BITMAP_COMPLETE)]
+        [InlineData(MessageCommands.MSG_PRSP_BITMAP_COMPLETE, MessageCommands.MSG_SRSP_RUNNING_INFO)]
+        public void InitializationCompleted_FiresOnceEveryFirstResponseIsIn(uint firstKind, uint lastKind)
+        {
+            ConnectWithDrives();
+            Func<uint, string> name = id => id == MessageCommands.MSG_SRSP_RUNNING_INFO ? "info" : "bitmap";
+            foreach (var response in new[] { Tuple.Create(firstKind, 3u), Tuple.Create(firstKind, 4u), Tuple.Create(lastKind, 3u), Tuple.Create(lastKind, 3u), Tuple.Create(lastKind, 4u) })
+                Send(response.Item1, response.Item2, response.Item1 == MessageCommands.MSG_SRSP_RUNNING_INFO ? Info(DEFRAG_STATE.DEFRAG_STATE_NONE) : null);
+            Assert.Equal(new[] { name(firstKind) + " C STOPPED True", name(firstKind) + " D STOPPED True", name(lastKind) + " C STOPPED True", name(lastKind) + " C STOPPED False", name(lastKind) + " D STOPPED True", "init" },
+                Enumerable.Range(0, 6).Select(i => Next()));
+        }
+
+        [Fact]
+        public void OptionsJobListAndClusterViews_ReachTheirCallbacks()
+        {
+            ConnectWithDrives();
+            Send(MessageCommands.MSG_SRSP_GET_DEFRAG_OPTIONS, 0);
+            Send(MessageCommands.MSG_SRSP_GET_JOB_LIST, 0);
+            Send(MessageCommands.MSG_PRSP_BITMAP_COMPLETE, 4);
+            Send(MessageCommands.MSG_PRSP_BITMAP_UPDATE_LIST, 4);
+            Assert.Equal(new[] { "options", "jobs", "bitmap D STOPPED True", "update D STOPPED" }, Enumerable.Range(0, 4).Select(i => Next()));
         }
 
         [Fact]

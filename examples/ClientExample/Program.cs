@@ -14,12 +14,13 @@ namespace ClientExample
     {
         private static Client client;
         private static readonly AutoResetEvent step = new AutoResetEvent(false);
+        private static bool initialized = false;
 
         static int Main()
         {
             client = new Client(
                 null,
-                s => Console.WriteLine("initialization completed"),
+                s => { if (!initialized) Console.WriteLine("initialization completed"); initialized = true; },
                 s => Console.WriteLine("connection lost"),
                 null,
                 null,

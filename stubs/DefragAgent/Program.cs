@@ -117,6 +117,15 @@ namespace DefragAgent
                     case MessageCommands.MSG_PREQ_BITMAP_COMPLETE:
                         if (drive == null) break;
                         Send(stream, MessageCommands.MSG_SRSP_RUNNING_INFO, hdr, new MSG_RUNNING_INFO());
+                        Send(stream, MessageCommands.MSG_PRSP_BITMAP_COMPLETE, hdr, null);
+                        break;
+
+                    case MessageCommands.MSG_SREQ_GET_DEFRAG_OPTIONS:
+                        Send(stream, MessageCommands.MSG_SRSP_GET_DEFRAG_OPTIONS, hdr, null);
+                        break;
+
+                    case MessageCommands.MSG_SREQ_GET_JOB_LIST:
+                        Send(stream, MessageCommands.MSG_SRSP_GET_JOB_LIST, hdr, null);
                         break;
 
                     case MessageCommands.MSG_SREQ_PAUSE:

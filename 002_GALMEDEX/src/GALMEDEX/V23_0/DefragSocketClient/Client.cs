@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
@@ -38,6 +39,7 @@ namespace GALMEDEX.V23_0.DefragSocketClient
             public Boolean GotDriveList;
             public Boolean GotAllClusterViews;
             public int FullClusterViewCount;
+            public HashSet<Drive> ClusterViewDrives = new HashSet<Drive>();
             public Boolean GotAllInitialRunningInfo;
             public int InitialRunningInfoCount;
 
@@ -287,6 +289,7 @@ namespace GALMEDEX.V23_0.DefragSocketClient
                 _initSequence.InitialRunningInfoCount = 0;
                 _initSequence.GotAllClusterViews = false;
                 _initSequence.FullClusterViewCount = 0;
+                _initSequence.ClusterViewDrives.Clear();
 
                 // Request the initial running info per drive
                 for (int i = 0; i < _driveList.Count; i++)
@@ -336,6 +339,46 @@ namespace GALMEDEX.V23_0.DefragSocketClient
             }
         }
         
+        /// <summary>
+        /// Each drive's first full cluster view counts towards the init sequence, as its first
+        /// running info does.
+        /// </summary>
+        private void OnReceivePrspBitmapComplete(uint dwDriveSelector)
+        {
+            Boolean IsFirstCall = false;
+            lock (_lock)
+            {
+                if (_driveList == null) return;
+                var drv = _driveList.GetDriveByDefragSelector(dwDriveSelector);
+                if (drv == null) return;
+
+                IsFirstCall = _initSequence.ClusterViewDrives.Add(drv);
+                if (IsFirstCall == true)
+                {
+                    _initSequence.FullClusterViewCount++;
+                    if (_initSequence.FullClusterViewCount == _driveList.Count)
+                    {
+                        _initSequence.GotAllClusterViews = true;
+                        _IsInitSequenceCompleted = _initSequence.IsInitSequenceCompleted();
+                    }
+                }
+                OnNotifyBitmapComplete(drv, IsFirstCall);
+                if (_IsInitSequenceCompleted == true) OnNotifyInitializationCompleted();
+            }
+        }
+
+        private void OnReceivePrspBitmapUpdate(uint dwDriveSelector)
+        {
+            lock (_lock)
+            {
+                if (_driveList == null) return;
+                var drv = _driveList.GetDriveByDefragSelector(dwDriveSelector);
+                if (drv == null) return;
+
+                OnNotifyBitmapUpdate(drv);
+            }
+        }
+
         private void OnReceiveSrspFinish(uint dwPartition)
         {
             lock (_lock)
@@ -474,6 +517,22 @@ namespace GALMEDEX.V23_0.DefragSocketClient
                     OnReceiveSrspStop(hdr.dwDriveSelector - 1);
                     break;
 
+                case 2201:
+                    lock (_lock) OnNotifyNewDefragOptions();
+                    break;
+
+                case 2221:
+                    lock (_lock) OnNotifyNewJobList();
+                    break;
+
+                case 2241:
+                    OnReceivePrspBitmapComplete(hdr.dwDriveSelector - 1);
+                    break;
+
+                case 2243:
+                    OnReceivePrspBitmapUpdate(hdr.dwDriveSelector - 1);
+                    break;
+
             }
         }
 
@@ -493,6 +552,30 @@ namespace GALMEDEX.V23_0.DefragSocketClient
         {
             if (_onNotifyConnectionLoss == null)return;
             _onNotifyConnectionLoss(_onNotifySender);
+        }
+
+        private void OnNotifyNewDefragOptions()
+        {
+            if (_onNotifyNewDefragOptions == null) return;
+            _onNotifyNewDefragOptions(_onNotifySender);
+        }
+
+        private void OnNotifyNewJobList()
+        {
+            if (_onNotifyNewJobList == null) return;
+            _onNotifyNewJobList(_onNotifySender);
+        }
+
+        private void OnNotifyBitmapComplete(Drive drv, Boolean IsFirstCall)
+        {
+            if (_onNotifyBitmapComplete == null) return;
+            _onNotifyBitmapComplete(_onNotifySender, drv, IsFirstCall);
+        }
+
+        private void OnNotifyBitmapUpdate(Drive drv)
+        {
+            if (_onNotifyBitmapUpdate == null) return;
+            _onNotifyBitmapUpdate(_onNotifySender, drv);
         }
 
         private void OnNotifyNewDriveList()
