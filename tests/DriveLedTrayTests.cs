@@ -34,7 +34,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// Waits up to five seconds for the pixel to take the colour.
+        /// Waits up to five seconds for the pixel to take the colour, handling the drive's redraws
+        /// meanwhile, as the program's message loop does.
         /// </summary>
         private static bool WaitFor(Drive drive, int x, int y, Color color)
         {
@@ -42,6 +43,7 @@ namespace Tests
             while (Pixel(drive, x, y).ToArgb() != color.ToArgb())
             {
                 if (clock.ElapsedMilliseconds > 5000) return false;
+                Application.DoEvents();
                 Thread.Sleep(100);
             }
             return true;

@@ -13,7 +13,8 @@ namespace DriveLedTray
 {
     /// <summary>
     /// One tray indicator per drive letter: a 16x16 bitmap with the letter on top and a read light
-    /// (left) and write light (right) along the bottom, redrawn from a worker thread.
+    /// (left) and write light (right) along the bottom, redrawn on the UI thread each time a worker
+    /// thread samples the counters.
     /// </summary>
     public class Drive
     {
@@ -26,6 +27,10 @@ namespace DriveLedTray
         private PerformanceCounter writePC = new PerformanceCounter("LogicalDisk", "% Disk Write Time");
         public NotifyIcon notifyIcon = new NotifyIcon();
         private BackgroundWorker blinkWorker = new BackgroundWorker();
+        /// <summary>
+        /// The thread that creates the Drive and runs the message loop; the worker draws through it.
+        /// </summary>
+        private readonly SynchronizationContext uiContext;
         private readonly Pen cornerShadowPen = new Pen(Color.FromArgb(255, 106, 106, 106));
         /// <summary>
         /// Frame colour is chosen once per instance at construction; a theme change while running
@@ -67,6 +72,7 @@ namespace DriveLedTray
             this.writePC.InstanceName = _name + ":";
             this.blinkWorker.WorkerSupportsCancellation = true;
             this.blinkWorker.DoWork += new DoWorkEventHandler(this.BlinkWorker_DoWork);
+            this.uiContext = new WindowsFormsSynchronizationContext();
         }
 
         public void StartBlinking() => this.blinkWorker.RunWorkerAsync();
@@ -99,8 +105,8 @@ namespace DriveLedTray
         private void Exit() => TrayApplicationContext.Current.Exit();
 
         /// <summary>
-        /// Runs off the UI thread; each pass samples both counters and redraws read and write
-        /// separately, so the icon is rebuilt twice per second.
+        /// Runs off the UI thread; each pass samples both counters and has read and write redrawn
+        /// separately on the UI thread, so the icon is rebuilt twice per second.
         /// </summary>
         private void BlinkWorker_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -205,15 +211,18 @@ namespace DriveLedTray
 
         /// <summary>
         /// Exactly one of read or write is true per call; active picks the lit or background colour
-        /// for that light only.
+        /// for that light only. Called from the worker, it draws on the UI thread and waits for it.
         /// </summary>
         private void Blink(bool active, bool read, bool write)
         {
-            Graphics g = Graphics.FromImage((Image)this.driveBitmap);
-            if (read) { this.DrawRead(g, active); }
-            if (write) { this.DrawWrite(g, active); }
-            g.Flush();
-            this.DrawIcon();
+            this.uiContext.Send(state =>
+            {
+                Graphics g = Graphics.FromImage((Image)this.driveBitmap);
+                if (read) { this.DrawRead(g, active); }
+                if (write) { this.DrawWrite(g, active); }
+                g.Flush();
+                this.DrawIcon();
+            }, null);
         }
 
         private static bool IsDarkTaskbar()
