@@ -21,9 +21,13 @@ if [ -z "${DISPLAY:-}" ]; then
     n=99
     while [ -e "/tmp/.X11-unix/X$n" ]; do n=$((n + 1)); done
     export DISPLAY=:$n
-    Xvfb "$DISPLAY" -screen 0 1024x768x24 -nolisten tcp &
+    # Xvfb started with USR1 ignored sends USR1 to its parent once it is ready for clients; the
+    # program, which reads each process's name, starts after Xvfb's own start-up processes end.
+    ready=
+    trap 'ready=1' USR1
+    (trap '' USR1; exec Xvfb "$DISPLAY" -screen 0 1024x768x24 -nolisten tcp) &
     xvfb=$!
-    for i in $(seq 50); do [ -e "/tmp/.X11-unix/X$n" ] && break; sleep 0.1; done
+    for i in $(seq 100); do [ -n "$ready" ] && break; sleep 0.1; done
     trayer --edge bottom --align right --widthtype request &
     trayer=$!
     trap 'kill $trayer; wait $trayer; kill $xvfb' EXIT
