@@ -125,6 +125,13 @@ namespace Tests
                 for (int y = 1; y < 10; y++)
                     if (Pixel(drive, x, y).GetBrightness() > 0.3) lit++;
             Assert.True(lit > 3, lit + " pixels of the letter drawn");
+
+            // A redraw keeps the menu and disposes the icon it replaces.
+            var icon = drive.notifyIcon.Icon;
+            var menu = drive.notifyIcon.ContextMenu;
+            drive.DrawIcon();
+            Assert.Same(menu, drive.notifyIcon.ContextMenu);
+            Assert.Throws<ObjectDisposedException>(() => icon.ToBitmap());
         }
 
         [Fact]

@@ -86,12 +86,13 @@ namespace DriveLedTray
             string menuItemText1 = string.Format(Properties.Resources.Explore, (object)(this.name + ":\\"));
             string menuItemText2 = string.Format(Properties.Resources.Exit, (object)(this.name + ":\\"));
             // Copying into a new Icon keeps the tray icon valid after DestroyIcon releases the
-            // handle it was made from.
+            // handle it was made from; the icon it replaces is disposed.
+            Icon previousIcon = this.notifyIcon.Icon;
             this.notifyIcon.Icon = new Icon(icon, icon.Size);
             this.notifyIcon.Visible = true;
-            // A new menu is built on every redraw, once per read and once per write light each
-            // second.
-            this.notifyIcon.ContextMenu = new ContextMenu(new MenuItem[2]
+            previousIcon?.Dispose();
+            // The menu is built on the first draw and kept, so an open menu is never replaced.
+            this.notifyIcon.ContextMenu = this.notifyIcon.ContextMenu ?? new ContextMenu(new MenuItem[2]
             {
         new MenuItem(menuItemText1, (EventHandler) ((e, f) =>
         {
@@ -99,6 +100,7 @@ namespace DriveLedTray
         })),
         new MenuItem(menuItemText2, (EventHandler) ((e, f) => this.Exit()))
             });
+            icon.Dispose();
             Drive.DestroyIcon(hicon);
         }
 
@@ -179,6 +181,7 @@ namespace DriveLedTray
             graphics.DrawRectangle(this.driveTrayPen, this.driveTrayRect);
             this.DrawCornerShadow(graphics);
             graphics.Flush();
+            graphics.Dispose();
         }
 
         private void DrawReadCorner(Graphics g, Brush brush)
@@ -221,6 +224,7 @@ namespace DriveLedTray
                 if (read) { this.DrawRead(g, active); }
                 if (write) { this.DrawWrite(g, active); }
                 g.Flush();
+                g.Dispose();
                 this.DrawIcon();
             }, null);
         }
