@@ -29,8 +29,8 @@ namespace GALMEDEX.V23_0.DefragSocketClient
         // internal runtime members
         private bool _IsInitSequenceCompleted = false;
         /// <summary>
-        /// Records which initial responses have arrived on the current connection. Connect replaces
-        /// it and Disconnect sets it to null.
+        /// Records which initial responses have arrived on the current connection. Connect and
+        /// Disconnect replace it.
         /// </summary>
         private InitSequence _initSequence = new InitSequence();
         private class InitSequence
@@ -150,13 +150,14 @@ namespace GALMEDEX.V23_0.DefragSocketClient
         }
 
         /// <summary>
-        /// If RegisterSocket.Connect returns null, this returns before anything is sent and leaves
-        /// the previous init state as it was.
+        /// A previous socket is closed first. If RegisterSocket.Connect returns null, this returns
+        /// before anything is sent and leaves the previous init state as it was.
         /// </summary>
         public void Connect()
         {
             lock (_lock)
             {
+                if (_socketDefrag != null) _socketDefrag.Disconnect();
                 // Connect
                 _socketDefrag = RegisterSocket.Connect(
                     DEFRAG_AGENT_HOST_NAME,
@@ -209,7 +210,7 @@ namespace GALMEDEX.V23_0.DefragSocketClient
                     _socketDefrag = null;
                 }
 
-                _initSequence = null;
+                _initSequence = new InitSequence();
                 _IsInitSequenceCompleted = false;
             }
         }
@@ -246,8 +247,10 @@ namespace GALMEDEX.V23_0.DefragSocketClient
         /// </summary>
         public bool SendMessageToDefragAgent(uint dwMessageId, uint dwParam2, uint dwDriveSelector)
         {
-            if (_socketDefrag == null) return false;
-            if (!_socketDefrag.Connected) return false;
+            // Read once, as Disconnect on another thread may set the field to null.
+            var socketDefrag = _socketDefrag;
+            if (socketDefrag == null) return false;
+            if (!socketDefrag.Connected) return false;
 
             var hdr = new MessageHeader()
             {
@@ -258,7 +261,7 @@ namespace GALMEDEX.V23_0.DefragSocketClient
 
             var stream = new MemoryStream();
             hdr.Serialize(stream);
-            _socketDefrag.SendMessage(stream);
+            socketDefrag.SendMessage(stream);
 
             return true;
         }
