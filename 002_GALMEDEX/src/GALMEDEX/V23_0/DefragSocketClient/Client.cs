@@ -202,7 +202,7 @@ namespace GALMEDEX.V23_0.DefragSocketClient
                 if (_socketDefrag != null)
                 {
                     // Send the disconnect message
-                    SendMessageToDefragAgent(2025, 0, 0);
+                    SendMessageToDefragAgent(MessageCommands.MSG_SREQ_DISCONNECT, 0, 0);
 
                     // Disconnect
                     _socketDefrag.Disconnect();
@@ -217,28 +217,28 @@ namespace GALMEDEX.V23_0.DefragSocketClient
 
         public void RequestCurrentDriveList()
         {
-            SendMessageToDefragAgent(2061, 0, 0);
+            SendMessageToDefragAgent(MessageCommands.MSG_SREQ_GET_DRIVE_LIST, 0, 0);
         }
 
         public void RequestAgentVersion()
         {
-            SendMessageToDefragAgent(2050, 0, 0);
+            SendMessageToDefragAgent(MessageCommands.MSG_SREQ_GET_SERVER_VERSION, 0, 0);
         }
         public void AssignBitmapSocket()
         {
-            SendMessageToDefragAgent(2052, 0, 0);
+            SendMessageToDefragAgent(MessageCommands.MSG_SREQ_ASSIGN_BITMAP_SOCKET, 0, 0);
         }
         public void RequestDefaultVolumeOptions()
         {
-            SendMessageToDefragAgent(2204,0,0);
+            SendMessageToDefragAgent(MessageCommands.MSG_SREQ_GET_DEFAULT_VOLUME_OPTIONS,0,0);
         }
         public void RequestDefragOptions()
         {
-            SendMessageToDefragAgent(2200,0,0);
+            SendMessageToDefragAgent(MessageCommands.MSG_SREQ_GET_DEFRAG_OPTIONS,0,0);
         }
         public void RequestJobList()
         {
-            SendMessageToDefragAgent(2220, 0, 0);
+            SendMessageToDefragAgent(MessageCommands.MSG_SREQ_GET_JOB_LIST, 0, 0);
         }
 
         /// <summary>
@@ -299,7 +299,7 @@ namespace GALMEDEX.V23_0.DefragSocketClient
                 {
                     var drv = _driveList.GetDriveByIndex(i);
                     SendMessageToDefragAgent(
-                        2240,
+                        MessageCommands.MSG_PREQ_BITMAP_COMPLETE,
                         drv.dwDefragDriveSelector,
                         drv.dwDefragDriveSelector+1);
                 }
@@ -460,19 +460,19 @@ namespace GALMEDEX.V23_0.DefragSocketClient
 
             switch( hdr.dwMessageId)
             {
-                case 2051:
+                case MessageCommands.MSG_SRSP_GET_SERVER_VERSION:
                      var smsgVersion = new MSG_VERSION();
                      smsgVersion.Deserialize(data);
                      OnReceiveSrspGetServerVersion(smsgVersion);
                      break;
 
-                case 2062:
+                case MessageCommands.MSG_SRSP_DRIVE_LIST:
                      var slstDrives = new MSG_DRIVE_LIST();
                     slstDrives.Deserialize(data);
                      OnReceiveSrspDriveList(slstDrives);
                      break;
 
-                case 2065:
+                case MessageCommands.MSG_SRSP_RUNNING_INFO:
                     var srisp = new MSG_RUNNING_INFO();
                     srisp.Deserialize(data);
                     // Wire selectors are 1-based. A wire value of 0 wraps to 4294967295 in the
@@ -480,27 +480,27 @@ namespace GALMEDEX.V23_0.DefragSocketClient
                     OnReceiveSrspRunningInfo(hdr.dwDriveSelector - 1, srisp);
                     break;
 
-                case 2066:
+                case MessageCommands.MSG_SRSP_FINISH:
                     OnReceiveSrspFinish(hdr.dwDriveSelector - 1);
                     break;
 
                 // These are the start-action response ids. Keep this list in step with
                 // TypeConverter.ResponseMessageToDefragStatus.
-                case 2101:
-                case 2104:
-                case 2106:
-                case 2108:
-                case 2121:
-                case 2123:
-                case 2125:
-                case 2141:
-                case 2143:
-                case 2145:
-                case 2147:
-                case 2149:
-                case 2161:
-                case 2163:
-                case 2165:
+                case MessageCommands.MSG_SRSP_START_ANALYSIS:
+                case MessageCommands.MSG_SRSP_START_ANALYSIS_AND_CREATE_REPORT:
+                case MessageCommands.MSG_SRSP_START_CHECKDISK:
+                case MessageCommands.MSG_SRSP_DEFRAG_SELECTED_FILES:
+                case MessageCommands.MSG_SRSP_START_OPTIMIZE:
+                case MessageCommands.MSG_SRSP_START_OPTIMIZE_QUICK:
+                case MessageCommands.MSG_SRSP_START_OPTIMIZE_COMPLETE:
+                case MessageCommands.MSG_SRSP_START_OLD_SPACE:
+                case MessageCommands.MSG_SRSP_START_OLD_COMPLETE_NAME:
+                case MessageCommands.MSG_SRSP_START_OLD_COMPLETE_MODIFIED:
+                case MessageCommands.MSG_SRSP_START_OLD_COMPLETE_ACCESS:
+                case MessageCommands.MSG_SRSP_START_OLD_STEALTH:
+                case MessageCommands.MSG_SRSP_START_SSD_TRIM:
+                case MessageCommands.MSG_SRSP_START_WIPE_FREE_SPACE:
+                case MessageCommands.MSG_SRSP_START_THIN_PROVISIONING_OPTIMIZATION:
                 {
                     var msgDrive=new MSG_DRIVE();
                     msgDrive.Deserialize(data);
@@ -508,31 +508,31 @@ namespace GALMEDEX.V23_0.DefragSocketClient
                 }
                 break;
 
-                case 2068:
+                case MessageCommands.MSG_SRSP_PAUSE_ON:
                     OnReceiveSrspPauseOn(hdr.dwDriveSelector - 1);
                     break;
 
-                case 2069:
+                case MessageCommands.MSG_SRSP_PAUSE_OFF:
                     OnReceiveSrspPauseOff(hdr.dwDriveSelector - 1);
                     break;
 
-                case 2071:
+                case MessageCommands.MSG_SRSP_STOP:
                     OnReceiveSrspStop(hdr.dwDriveSelector - 1);
                     break;
 
-                case 2201:
+                case MessageCommands.MSG_SRSP_GET_DEFRAG_OPTIONS:
                     lock (_lock) OnNotifyNewDefragOptions();
                     break;
 
-                case 2221:
+                case MessageCommands.MSG_SRSP_GET_JOB_LIST:
                     lock (_lock) OnNotifyNewJobList();
                     break;
 
-                case 2241:
+                case MessageCommands.MSG_PRSP_BITMAP_COMPLETE:
                     OnReceivePrspBitmapComplete(hdr.dwDriveSelector - 1);
                     break;
 
-                case 2243:
+                case MessageCommands.MSG_PRSP_BITMAP_UPDATE_LIST:
                     OnReceivePrspBitmapUpdate(hdr.dwDriveSelector - 1);
                     break;
 

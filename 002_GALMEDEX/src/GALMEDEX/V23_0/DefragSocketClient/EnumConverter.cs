@@ -51,49 +51,49 @@ namespace GALMEDEX.V23_0.DefragSocketClient
         {
             switch (dwMessageId)
             {
-                case 2101:
+                case MessageCommands.MSG_SRSP_START_ANALYSIS:
                     return DefragStatus.ANALYSIS;
 
-                case 2104:
+                case MessageCommands.MSG_SRSP_START_ANALYSIS_AND_CREATE_REPORT:
                     return DefragStatus.ANALYSIS;
 
-                case 2106:
+                case MessageCommands.MSG_SRSP_START_CHECKDISK:
                     return DefragStatus.TOOLS_CHKDSK;
 
-                case 2108:
+                case MessageCommands.MSG_SRSP_DEFRAG_SELECTED_FILES:
                     return DefragStatus.DEFRAG_SELECTED_FILES;
 
-                case 2121:
+                case MessageCommands.MSG_SRSP_START_OPTIMIZE:
                     return DefragStatus.DEFRAG_OPTIMIZE;
 
-                case 2123:
+                case MessageCommands.MSG_SRSP_START_OPTIMIZE_QUICK:
                     return DefragStatus.DEFRAG_OPTIMIZE_QUICK;
 
-                case 2125:
+                case MessageCommands.MSG_SRSP_START_OPTIMIZE_COMPLETE:
                     return DefragStatus.DEFRAG_OPTIMIZE_COMPLETE;
 
-                case 2141:
+                case MessageCommands.MSG_SRSP_START_OLD_SPACE:
                     return DefragStatus.DEFRAG_OLD_SPACE;
 
-                case 2143:
+                case MessageCommands.MSG_SRSP_START_OLD_COMPLETE_NAME:
                     return DefragStatus.DEFRAG_OLD_COMPLETE_NAME;
 
-                case 2145:
+                case MessageCommands.MSG_SRSP_START_OLD_COMPLETE_MODIFIED:
                     return DefragStatus.DEFRAG_OLD_COMPLETE_MODIFIED;
 
-                case 2147:
+                case MessageCommands.MSG_SRSP_START_OLD_COMPLETE_ACCESS:
                     return DefragStatus.DEFRAG_OLD_COMPLETE_ACCESS;
 
-                case 2149:
+                case MessageCommands.MSG_SRSP_START_OLD_STEALTH:
                     return DefragStatus.DEFRAG_OLD_STEALTH;
 
-                case 2161:
+                case MessageCommands.MSG_SRSP_START_SSD_TRIM:
                     return DefragStatus.TOOLS_SSD_TRIM;
 
-                case 2163:
+                case MessageCommands.MSG_SRSP_START_WIPE_FREE_SPACE:
                     return DefragStatus.TOOLS_WIPE_FREE_SPACE;
 
-                case 2165:
+                case MessageCommands.MSG_SRSP_START_THIN_PROVISIONING_OPTIMIZATION:
                     return DefragStatus.TOOLS_THIN_PROVISIONING_OPTIMIZATION;
 
                 default:
