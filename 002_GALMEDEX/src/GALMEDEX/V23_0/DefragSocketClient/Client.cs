@@ -451,7 +451,6 @@ namespace GALMEDEX.V23_0.DefragSocketClient
         {
             // The header and the body are read from the same stream, and each body deserializer
             // continues after the header. Message ids with no case are ignored.
-            var peer = (RegisterSocket) sender;
             data.Position = 0;
             data.Seek(0, SeekOrigin.Begin);
 
@@ -541,7 +540,6 @@ namespace GALMEDEX.V23_0.DefragSocketClient
 
         private void OnReceiveTransactionRequest(object sender, TransactionData txn, Stream data)
         {
-            var peer = (RegisterSocket) sender;
             data.Position = 0;
         }
 
@@ -628,7 +626,6 @@ namespace GALMEDEX.V23_0.DefragSocketClient
         /// </summary>
         private void OnConnectionLoss(object sender)
         {
-            var peer = (RegisterSocket) sender;
             OnNotifyConnectionLoss();
         }
     }
