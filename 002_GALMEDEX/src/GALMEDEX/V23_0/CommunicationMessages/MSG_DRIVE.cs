@@ -184,7 +184,7 @@ namespace GALMEDEX.V23_0.CommunicationMessages
 
 			// Both lengths are read before either string, mirroring the order the writer uses.
 			int volumenameLength = reader.ReadInt32();
-			int lvolumenameLength = reader.ReadInt32();
+			int filesystemnameLength = reader.ReadInt32();
 			if (volumenameLength != 0)
 			{
 				// The byte count is turned into chars minus the terminator, so 10 becomes 4 chars.
@@ -199,9 +199,9 @@ namespace GALMEDEX.V23_0.CommunicationMessages
 			{
 				VolumeName = String.Empty;
 			}
-			if (lvolumenameLength != 0)
+			if (filesystemnameLength != 0)
 			{
-				char[] arr = reader.ReadChars((lvolumenameLength / 2) - 1);
+				char[] arr = reader.ReadChars((filesystemnameLength / 2) - 1);
 				FileSystemName = new string(arr);
 				reader.ReadChar();
 			}
