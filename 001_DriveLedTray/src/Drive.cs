@@ -83,8 +83,8 @@ namespace DriveLedTray
             // destroyed at the end of this method.
             IntPtr hicon = this.DriveBitmap.GetHicon();
             Icon icon = Icon.FromHandle(hicon);
-            string menuItemText1 = string.Format(Properties.Resources.Explore, (object)(this.name + ":\\"));
-            string menuItemText2 = string.Format(Properties.Resources.Exit, (object)(this.name + ":\\"));
+            string menuItemText1 = string.Format(Properties.Resources.Explore, this.name + ":\\");
+            string menuItemText2 = string.Format(Properties.Resources.Exit, this.name + ":\\");
             // Copying into a new Icon keeps the tray icon valid after DestroyIcon releases the
             // handle it was made from; the icon it replaces is disposed.
             Icon previousIcon = this.notifyIcon.Icon;
@@ -94,11 +94,11 @@ namespace DriveLedTray
             // The menu is built on the first draw and kept, so an open menu is never replaced.
             this.notifyIcon.ContextMenu = this.notifyIcon.ContextMenu ?? new ContextMenu(new MenuItem[2]
             {
-        new MenuItem(menuItemText1, (EventHandler) ((e, f) =>
-        {
-          Process.Start(this.name + ":\\");
-        })),
-        new MenuItem(menuItemText2, (EventHandler) ((e, f) => this.Exit()))
+                new MenuItem(menuItemText1, (e, f) =>
+                {
+                    Process.Start(this.name + ":\\");
+                }),
+                new MenuItem(menuItemText2, (e, f) => this.Exit())
             });
             icon.Dispose();
             Drive.DestroyIcon(hicon);
@@ -116,8 +116,8 @@ namespace DriveLedTray
             {
                 // Any non-zero percentage counts as activity; the first NextValue after creation
                 // is typically 0, so the first pass shows both lights off.
-                if ((double)this.readPC.NextValue() > 0.0) { this.Blink(true, true, false); } else { this.Blink(false, true, false); }
-                if ((double)this.writePC.NextValue() > 0.0) { this.Blink(true, false, true); } else { this.Blink(false, false, true); }
+                if (this.readPC.NextValue() > 0.0) { this.Blink(true, true, false); } else { this.Blink(false, true, false); }
+                if (this.writePC.NextValue() > 0.0) { this.Blink(true, false, true); } else { this.Blink(false, false, true); }
                 Thread.Sleep(1000);
             }
         }
@@ -171,7 +171,7 @@ namespace DriveLedTray
         private void RefreshBitmap()
         {
             this.driveBitmap = new Bitmap(16, 16);
-            Graphics graphics = Graphics.FromImage((Image)this.driveBitmap);
+            Graphics graphics = Graphics.FromImage(this.driveBitmap);
             graphics.SmoothingMode = SmoothingMode.None;
             graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
             // Fill and frame use 15 as width and height, so the rectangle outline lands on pixels
@@ -220,7 +220,7 @@ namespace DriveLedTray
         {
             this.uiContext.Send(state =>
             {
-                Graphics g = Graphics.FromImage((Image)this.driveBitmap);
+                Graphics g = Graphics.FromImage(this.driveBitmap);
                 if (read) { this.DrawRead(g, active); }
                 if (write) { this.DrawWrite(g, active); }
                 g.Flush();
@@ -246,7 +246,7 @@ namespace DriveLedTray
             Marshal.FreeHGlobal(num2);
             // Dark is reported when the plain system background equals the colour stored under the
             // DarkTheme name.
-            return (int)rgb1 == (int)rgb2;
+            return rgb1 == rgb2;
         }
     }
 }

@@ -47,7 +47,7 @@ namespace DriveLedTray
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run((ApplicationContext)new TrayApplicationContext());
+            Application.Run(new TrayApplicationContext());
             return 0;
         }
 
