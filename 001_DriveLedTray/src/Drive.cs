@@ -83,8 +83,8 @@ namespace DriveLedTray
             // destroyed at the end of this method.
             IntPtr hicon = this.DriveBitmap.GetHicon();
             Icon icon = Icon.FromHandle(hicon);
-            string menuItemText1 = string.Format(Properties.Resources.Explore, this.name + ":\\");
-            string menuItemText2 = string.Format(Properties.Resources.Exit, this.name + ":\\");
+            string exploreText = string.Format(Properties.Resources.Explore, this.name + ":\\");
+            string exitText = string.Format(Properties.Resources.Exit, this.name + ":\\");
             // Copying into a new Icon keeps the tray icon valid after DestroyIcon releases the
             // handle it was made from; the icon it replaces is disposed.
             Icon previousIcon = this.notifyIcon.Icon;
@@ -94,11 +94,11 @@ namespace DriveLedTray
             // The menu is built on the first draw and kept, so an open menu is never replaced.
             this.notifyIcon.ContextMenu = this.notifyIcon.ContextMenu ?? new ContextMenu(new MenuItem[2]
             {
-                new MenuItem(menuItemText1, (e, f) =>
+                new MenuItem(exploreText, (sender, e) =>
                 {
                     Process.Start(this.name + ":\\");
                 }),
-                new MenuItem(menuItemText2, (e, f) => this.Exit())
+                new MenuItem(exitText, (sender, e) => this.Exit())
             });
             icon.Dispose();
             Drive.DestroyIcon(hicon);
@@ -231,22 +231,19 @@ namespace DriveLedTray
 
         private static bool IsDarkTaskbar()
         {
-            string termDarkColorSetList = "ImmersiveSystemBackground";
-            string termLightColorSetList = "ImmersiveSystemBackgroundDarkTheme";
-            string termSameColorSetList = "ImmersiveSystemBackgroundLightTheme";
-            IntPtr pName = Marshal.StringToHGlobalUni(termDarkColorSetList);
-            IntPtr num = Marshal.StringToHGlobalUni(termLightColorSetList);
-            IntPtr num2 = Marshal.StringToHGlobalUni(termSameColorSetList);
+            IntPtr systemBackgroundName = Marshal.StringToHGlobalUni("ImmersiveSystemBackground");
+            IntPtr darkThemeBackgroundName = Marshal.StringToHGlobalUni("ImmersiveSystemBackgroundDarkTheme");
+            IntPtr lightThemeBackgroundName = Marshal.StringToHGlobalUni("ImmersiveSystemBackgroundLightTheme");
             uint setPreference = Drive.GetImmersiveUserColorSetPreference(false, false);
-            uint rgb1 = Drive.GetImmersiveColorFromColorSetEx(setPreference, Drive.GetImmersiveColorTypeFromName(pName), false, 0U);
-            uint rgb2 = Drive.GetImmersiveColorFromColorSetEx(setPreference, Drive.GetImmersiveColorTypeFromName(num), false, 0U);
-            uint num3 = Drive.GetImmersiveColorFromColorSetEx(setPreference, Drive.GetImmersiveColorTypeFromName(num2), false, 0U);
-            Marshal.FreeHGlobal(pName);
-            Marshal.FreeHGlobal(num);
-            Marshal.FreeHGlobal(num2);
+            uint systemBackground = Drive.GetImmersiveColorFromColorSetEx(setPreference, Drive.GetImmersiveColorTypeFromName(systemBackgroundName), false, 0U);
+            uint darkThemeBackground = Drive.GetImmersiveColorFromColorSetEx(setPreference, Drive.GetImmersiveColorTypeFromName(darkThemeBackgroundName), false, 0U);
+            uint lightThemeBackground = Drive.GetImmersiveColorFromColorSetEx(setPreference, Drive.GetImmersiveColorTypeFromName(lightThemeBackgroundName), false, 0U);
+            Marshal.FreeHGlobal(systemBackgroundName);
+            Marshal.FreeHGlobal(darkThemeBackgroundName);
+            Marshal.FreeHGlobal(lightThemeBackgroundName);
             // Dark is reported when the plain system background equals the colour stored under the
             // DarkTheme name.
-            return rgb1 == rgb2;
+            return systemBackground == darkThemeBackground;
         }
     }
 }

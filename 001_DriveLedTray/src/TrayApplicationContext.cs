@@ -38,10 +38,10 @@ namespace DriveLedTray
                     // Keyed by the drive letter alone, e.g. "C:\\" becomes "C", which is also the
                     // name Drive expects.
                     string key = drive.Name[0].ToString();
-                    Drive drive1 = new Drive(key);
-                    this.driveIcons.Add(key, drive1);
-                    drive1.DrawIcon();
-                    drive1.StartBlinking();
+                    Drive driveIcon = new Drive(key);
+                    this.driveIcons.Add(key, driveIcon);
+                    driveIcon.DrawIcon();
+                    driveIcon.StartBlinking();
                 }
             }
         }
