@@ -176,7 +176,7 @@ namespace DriveLedTray
             graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
             // Fill and frame use 15 as width and height, so the rectangle outline lands on pixels
             // 0..15 of the 16x16 bitmap.
-            graphics.FillRectangle(Brushes.Black, 0, 0, 15, 15);
+            graphics.FillRectangle(Brushes.Black, this.driveTrayRect);
             graphics.DrawString(this.name, this.driveNameFont, Brushes.White, this.driveNameRect, this.driveNameFormat);
             graphics.DrawRectangle(this.driveTrayPen, this.driveTrayRect);
             this.DrawCornerShadow(graphics);
