@@ -25,21 +25,21 @@ namespace DriveLedTray.Properties
         {
             get
             {
-                if (DriveLedTray.Properties.Resources.resourceMan == null)
-                    DriveLedTray.Properties.Resources.resourceMan = new ResourceManager("DriveLedTray.Properties.Resources", typeof(DriveLedTray.Properties.Resources).Assembly);
-                return DriveLedTray.Properties.Resources.resourceMan;
+                if (resourceMan == null)
+                    resourceMan = new ResourceManager("DriveLedTray.Properties.Resources", typeof(Resources).Assembly);
+                return resourceMan;
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         internal static CultureInfo Culture
         {
-            get => DriveLedTray.Properties.Resources.resourceCulture;
-            set => DriveLedTray.Properties.Resources.resourceCulture = value;
+            get => resourceCulture;
+            set => resourceCulture = value;
         }
 
-        internal static string Exit => DriveLedTray.Properties.Resources.ResourceManager.GetString(nameof(Exit), DriveLedTray.Properties.Resources.resourceCulture);
+        internal static string Exit => ResourceManager.GetString(nameof(Exit), resourceCulture);
 
-        internal static string Explore => DriveLedTray.Properties.Resources.ResourceManager.GetString(nameof(Explore), DriveLedTray.Properties.Resources.resourceCulture);
+        internal static string Explore => ResourceManager.GetString(nameof(Explore), resourceCulture);
     }
 }
